@@ -153,15 +153,15 @@ public static class Scenes
         // Level: ground top at y 0; a steep slope closes the left end, the goal and the taps follow.
         Slope("SteepSlope", new Vector2(-24, 0), new Vector2(-22, 0), new Vector2(-24, 3.46f));
         Box("GroundA", -8.5f, -0.5f, 31, 1);
-        Box("GroundB", 10, -0.5f, 2, 1);
-        Box("GroundC", 27, -0.5f, 12, 1);
-        Box("GroundD", 42, -0.5f, 6, 1);
+        Box("GroundB", 11, -0.5f, 2, 1);
+        Box("GroundC", 28, -0.5f, 12, 1);
+        Box("GroundD", 43, -0.5f, 6, 1);
         Slope("Slope", new Vector2(-5, 0), new Vector2(-1, 2.31f), new Vector2(1, 2.31f), new Vector2(5, 0));
         Add<MapLimits>(Box("MapLimits", 10, -10, 120, 1, 0, true), ("playerLayer", Mask(Player)));
 
-        var ice = Box("Ice", 16, -0.5f, 10, 1);
+        var ice = Box("Ice", 17, -0.5f, 10, 1);
         Add<IcyZone>(ice, ("playerSpeedOnIcy", 4f), ("playerLayer", Mask(Player)));
-        Box("Coaster", 16, 0.5f, 2, 1, Posavasos, true);
+        Box("Coaster", 17, 0.5f, 2, 1, Posavasos, true);
 
         GoalZone = Box("Goal", -20, 1, 2, 2, Goal, true);
         var goalRenderer = Add<SpriteRenderer>(GoalZone, ("sprite", Sprite("goal")));
@@ -183,23 +183,23 @@ public static class Scenes
             Taps.Add(tap);
         }
 
-        VerticalPlatform = Box("VerticalPlatform", 8, -0.2f, 2, 0.4f);
-        Add<ObstaclesVert>(VerticalPlatform, ("minY", -0.2f), ("maxY", 2f), ("speed", 1.5f), ("moveToMinPos", false));
+        VerticalPlatform = Box("VerticalPlatform", 8.5f, -0.6f, 2, 0.4f);
+        Add<ObstaclesVert>(VerticalPlatform, ("minY", -0.6f), ("maxY", 2.5f), ("speed", 1.5f), ("moveToMinPos", false));
         Add<PlatformSetParent>(VerticalPlatform, ("playerLayer", Mask(Player)));
-        HorizontalPlatform = Box("HorizontalPlatform", 34, -0.2f, 2, 0.4f);
-        Add<ObstaclesHor>(HorizontalPlatform, ("minX", 34f), ("maxX", 38f), ("speed", 1.5f), ("moveToMinPos", false));
+        HorizontalPlatform = Box("HorizontalPlatform", 35.4f, -0.2f, 2, 0.4f);
+        Add<ObstaclesHor>(HorizontalPlatform, ("minX", 35.4f), ("maxX", 38.6f), ("speed", 1.5f), ("moveToMinPos", false));
         Add<PlatformSetParent>(HorizontalPlatform, ("playerLayer", Mask(Player)));
 
-        SpikeOlive = Obj("SpikeOlive", 24, 0.5f);
+        SpikeOlive = Obj("SpikeOlive", 25, 0.5f);
         var spike = Obj("Spike", 0, 0, SpikeOlive);
         Spike = spike.transform;
         var point = Obj("AttackPoint", -0.3f, 0, spike);
         Add<AceitunaPinchona>(SpikeOlive, ("pincho", spike.transform), ("pinchoAttackPoint", point.transform), ("playerLayer", Mask(Player)),
             ("speedPincho", 3f), ("radioAttack", 0.4f), ("pinchoTargetPosition", new Vector3(-1.2f, 0)), ("timeBetweenAttack", 1f));
-        PatrolOlive = Obj("PatrolOlive", 30, 0.5f);
+        PatrolOlive = Obj("PatrolOlive", 31, 0.5f);
         Add<SpriteRenderer>(PatrolOlive, ("sprite", Sprite("olive")));
         var patrolPoint = Obj("AttackPoint", 0.3f, 0, PatrolOlive);
-        Add<AceitunaPinchonaMove>(PatrolOlive, ("pinchoAttackPoint", patrolPoint.transform), ("minX", 27f), ("maxX", 31f),
+        Add<AceitunaPinchonaMove>(PatrolOlive, ("pinchoAttackPoint", patrolPoint.transform), ("minX", 28f), ("maxX", 32f),
             ("speed", 2f), ("radioAttack", 0.4f), ("playerLayer", Mask(Player)));
 
         // Managers and panels.
@@ -226,7 +226,7 @@ public static class Scenes
 
         Player1 = BuildPlayer(1, -17, "Horizontal", KeyCode.W, KeyCode.S, canvas, goalRenderer);
         Player2 = BuildPlayer(2, -15, "Horizontal2", KeyCode.None, KeyCode.DownArrow, canvas, goalRenderer);
-        Add<PlayerJump>(Player2, ("jumpForce", 2.5f), ("jumpForceDown", 5f), ("maxTimeJump", 0.15f), ("offsetRayCenter", new Vector3(0, -0.75f)),
+        Add<PlayerJump>(Player2, ("jumpForce", 1.4f), ("jumpForceDown", 5f), ("maxTimeJump", 0.1f), ("offsetRayCenter", new Vector3(0, -0.75f)),
             ("offsetRayLeft", new Vector3(-0.35f, -0.75f)), ("offsetRayRight", new Vector3(0.35f, -0.75f)), ("layerGround", Mask(Ground)), ("jumpKey", KeyCode.UpArrow));
         Activate();
     }
