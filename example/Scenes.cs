@@ -154,9 +154,8 @@ public static class Scenes
         Slope("SteepSlope", new Vector2(-24, 0), new Vector2(-22, 0), new Vector2(-24, 3.46f));
         Box("GroundA", -8.5f, -0.5f, 31, 1);
         Box("GroundB", 11, -0.5f, 2, 1);
-        Box("GroundC", 28, -0.5f, 12, 1);
-        Box("GroundD", 43, -0.5f, 6, 1);
-        Slope("Slope", new Vector2(-5, 0), new Vector2(-1, 2.31f), new Vector2(1, 2.31f), new Vector2(5, 0));
+        Box("GroundC", 31, -0.5f, 18, 1);
+        Slope("Slope", new Vector2(-5, 0), new Vector2(-1, 2.31f), new Vector2(1, 2.31f), new Vector2(1, 0));
         Add<MapLimits>(Box("MapLimits", 10, -10, 120, 1, 0, true), ("playerLayer", Mask(Player)));
 
         var ice = Box("Ice", 17, -0.5f, 10, 1);
@@ -186,8 +185,8 @@ public static class Scenes
         VerticalPlatform = Box("VerticalPlatform", 8.5f, -0.6f, 2, 0.4f);
         Add<ObstaclesVert>(VerticalPlatform, ("minY", -0.6f), ("maxY", 2.5f), ("speed", 1.5f), ("moveToMinPos", false));
         Add<PlatformSetParent>(VerticalPlatform, ("playerLayer", Mask(Player)));
-        HorizontalPlatform = Box("HorizontalPlatform", 35.4f, -0.2f, 2, 0.4f);
-        Add<ObstaclesHor>(HorizontalPlatform, ("minX", 35.4f), ("maxX", 38.6f), ("speed", 1.5f), ("moveToMinPos", false));
+        HorizontalPlatform = Box("HorizontalPlatform", 2.4f, 2.11f, 2, 0.4f);
+        Add<ObstaclesHor>(HorizontalPlatform, ("minX", 2.4f), ("maxX", 4.6f), ("speed", 1.5f), ("moveToMinPos", false));
         Add<PlatformSetParent>(HorizontalPlatform, ("playerLayer", Mask(Player)));
 
         SpikeOlive = Obj("SpikeOlive", 25, 0.5f);

@@ -94,7 +94,7 @@ public class JobTests : Bar
     [Fact]
     public void IceSlidesThePlayerOn()
     {
-        WalkTo(P1, 5.5f);
+        WalkTo(P1, 6.2f);
         Hold(1, KeyCode.D, KeyCode.W);
         WalkTo(P1, 13);
         Assert.Equal("Ice", Anim(P1));
@@ -143,7 +143,7 @@ public class JobTests : Bar
     [Fact]
     public void TheSpikedOliveKills()
     {
-        WalkTo(P1, 5.5f);
+        WalkTo(P1, 6.2f);
         Hold(1, KeyCode.D, KeyCode.W);
         Assert.True(Until(() => Dead(P1), 600, KeyCode.D));
         Assert.Equal("Dead", Anim(P1));
@@ -155,7 +155,7 @@ public class HazardTests : Bar
 {
     private static void CrossToGroundC()
     {
-        WalkTo(P1, 5.5f);
+        WalkTo(P1, 6.2f);
         Hold(1, KeyCode.D, KeyCode.W);
         Until(() => X(P1) > 22.3f, 600, KeyCode.D);
     }
@@ -192,6 +192,18 @@ public class HazardTests : Bar
         Assert.True(Until(() => Y(P1) > 2.5f, 200));
         Assert.Same(Scenes.VerticalPlatform.transform, P1.transform.parent);
         Assert.False(Dead(P1));
+    }
+
+    [Fact]
+    public void TheHorizontalPlatformCarriesThePlayer()
+    {
+        WalkTo(P1, 0.5f);
+        Until(() => X(Scenes.HorizontalPlatform) == 2.4f, 300);
+        WalkTo(P1, 2);
+        float x = X(P1);
+        Hold(40);
+        Assert.Same(Scenes.HorizontalPlatform.transform, P1.transform.parent);
+        Assert.True(X(P1) > x + 0.9f);
     }
 }
 

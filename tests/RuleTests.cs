@@ -106,7 +106,7 @@ public class IceRuleTests : Bar
 {
     public IceRuleTests()
     {
-        WalkTo(P1, 5.5f);
+        WalkTo(P1, 6.2f);
         Hold(1, KeyCode.D, KeyCode.W);
         WalkTo(P1, 13);
     }

@@ -187,7 +187,8 @@ namespace UnityEngine
             Vector2 d = direction.normalized;
             foreach (var c in Colliders(layerMask))
             {
-                // Clips the ray against each edge; a ray that starts inside the collider does not hit it.
+                // Clips the ray against each edge; a ray that starts inside the collider, or grazes along
+                // an edge, does not hit it.
                 var p = c.WorldPoints();
                 float enter = float.MinValue, exit = distance;
                 Vector2 normal = Vector2.zero;
@@ -196,7 +197,7 @@ namespace UnityEngine
                 {
                     Vector2 n = EdgeNormal(p, i);
                     float outside = Vector2.Dot(origin - p[i], n), toward = Vector2.Dot(d, n);
-                    if (Math.Abs(toward) < 1e-6f) { miss = outside > 1e-5f; continue; }
+                    if (Math.Abs(toward) < 1e-6f) { miss = outside > -1e-4f; continue; }
                     float t = -outside / toward;
                     if (toward < 0) { if (t > enter) { enter = t; normal = n; } }
                     else exit = Math.Min(exit, t);
