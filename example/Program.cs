@@ -38,10 +38,10 @@ public static class Program
             Host.Run(1);
             return true;
         }
-        int frames = int.TryParse(words[^1], out int n) ? n : 1;
-        var keys = words.Take(words.Length - (words.Length > 1 || words[0] == "wait" || n > 0 ? 1 : 0)).Where(w => w != "wait");
+        bool counted = int.TryParse(words[^1], out int frames);
+        var keys = words.Take(words.Length - (counted ? 1 : 0)).Where(w => w != "wait");
         Input.Hold(keys.Select(k => Enum.Parse<KeyCode>(k, true)).ToArray());
-        Host.Run(frames);
+        Host.Run(counted ? frames : 1);
         return true;
     }
 

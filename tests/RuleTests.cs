@@ -127,7 +127,9 @@ public class IceRuleTests : Bar
     public void SlidingOffTheCoasterGivesControlBackAfterTheRecoveryTime()
     {
         Until(() => X(P1) > 18.5f, 120);
+        float x = X(P1);
         Hold(50);
+        Assert.InRange(X(P1) - x, 1, 2.8f);
         Assert.Equal("Ice", Anim(P1));
         Assert.True(Until(() => P1.GetComponent<PlayerMovement>().enabled, 20));
         Assert.NotEqual("Ice", Anim(P1));
