@@ -115,7 +115,9 @@ public class JobTests : Bar
     [Fact]
     public void DeliveringCompletesTheRoundWithItsPanelAndNewOrders()
     {
+        Scenes.Orders[1].text = "";
         Deliver(P1);
+        Assert.StartsWith("ORDERED BEER: ", Scenes.Orders[1].text);
         Assert.Contains("correct", Host.Heard);
         Assert.Equal(1, Alpha(Scenes.RoundPanel));
         Assert.Equal("END ORDER 1", Scenes.Shown[Scenes.RoundPanel].OfType<TMPro.TextMeshProUGUI>().Single().text);

@@ -117,7 +117,7 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
     }
 
-    public enum KeyCode { None, A, D, S, W, UpArrow, DownArrow, LeftArrow, RightArrow, Escape, Space, Return }
+    public enum KeyCode { None, A, D, S, W, UpArrow, DownArrow, LeftArrow, RightArrow, Escape }
 
     public static class Input
     {
@@ -161,7 +161,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
@@ -187,7 +186,7 @@ namespace UnityEngine.SceneManagement
             int i = pending;
             pending = -1;
             Host.Clear();
-            active = new Scene { name = scenes[i].name, buildIndex = i };
+            active = new Scene { name = scenes[i].name };
             scenes[i].build();
         }
 
