@@ -37,7 +37,7 @@ public static class Scenes
         foreach (var (button, click) in buttons)
         {
             var panel = button.transform.parent?.GetComponent<CanvasGroup>();
-            if (button && button.name == name && button.activeInHierarchy && (panel == null || panel.interactable && panel.blocksRaycasts))
+            if (button.name == name && button.activeInHierarchy && (panel == null || panel.interactable && panel.blocksRaycasts))
             {
                 click();
                 return true;

@@ -147,12 +147,12 @@ namespace UnityEngine
 
             var nowTriggers = new HashSet<(Collider2D, Collider2D)>();
             var nowContacts = new HashSet<(Collider2D, Collider2D)>();
-            var all = Host.All<Collider2D>().Where(c => c.enabled).ToList();
+            var all = Host.All<Collider2D>().Where(c => c.enabled).ToDictionary(c => c, c => c.WorldPoints());
             foreach (var rb in bodies)
                 foreach (var own in rb.gameObject.components.OfType<Collider2D>().Where(c => c.enabled))
-                    foreach (var other in all.Where(o => o.gameObject != rb.gameObject))
+                    foreach (var other in all.Keys.Where(o => o.gameObject != rb.gameObject))
                     {
-                        float depth = Penetration(own.WorldPoints(), other.WorldPoints(), out _);
+                        float depth = Penetration(all[own], all[other], out _);
                         if (own.isTrigger || other.isTrigger) { if (depth > 0) nowTriggers.Add((own, other)); }
                         else if (depth > -touch && !other.GetComponent<Rigidbody2D>()) nowContacts.Add((own, other));
                     }
