@@ -52,6 +52,21 @@ public abstract class Bar
         Host.Frame();
     }
 
+    /// <summary>Player 1 jumps the lift's pit from its near edge.</summary>
+    protected static void JumpThePit()
+    {
+        WalkTo(P1, 6.2f);
+        Hold(1, KeyCode.D, KeyCode.W);
+    }
+
+    /// <summary>Player 1 walks into the lift's pit while the lift is up; true once dead.</summary>
+    protected static bool FallIntoThePit()
+    {
+        WalkTo(P1, 6.7f);
+        Until(() => Y(Scenes.VerticalPlatform) > 1.5f, 300);
+        return Until(() => Dead(P1), 300, KeyCode.D);
+    }
+
     protected static GameObject OrderedTap(GameObject p) =>
         Scenes.Taps.First(t => Scenes.Orders[p == P1 ? 0 : 1].text.EndsWith(t.GetComponent<BeerData>().BeerSO.BeerName));
 

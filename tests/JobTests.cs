@@ -94,8 +94,7 @@ public class JobTests : Bar
     [Fact]
     public void IceSlidesThePlayerOn()
     {
-        WalkTo(P1, 6.2f);
-        Hold(1, KeyCode.D, KeyCode.W);
+        JumpThePit();
         WalkTo(P1, 13);
         Assert.Equal("Ice", Anim(P1));
         Hold(30);
@@ -145,8 +144,7 @@ public class JobTests : Bar
     [Fact]
     public void TheSpikedOliveKills()
     {
-        WalkTo(P1, 6.2f);
-        Hold(1, KeyCode.D, KeyCode.W);
+        JumpThePit();
         Assert.True(Until(() => Dead(P1), 600, KeyCode.D));
         Assert.Equal("Dead", Anim(P1));
         Assert.InRange(X(P1), 22, 25);
@@ -155,17 +153,11 @@ public class JobTests : Bar
 
 public class HazardTests : Bar
 {
-    private static void CrossToGroundC()
-    {
-        WalkTo(P1, 6.2f);
-        Hold(1, KeyCode.D, KeyCode.W);
-        Until(() => X(P1) > 22.3f, 600, KeyCode.D);
-    }
-
     [Fact]
     public void ThePatrollingOliveKills()
     {
-        CrossToGroundC();
+        JumpThePit();
+        Until(() => X(P1) > 22.3f, 600, KeyCode.D);
         Until(() => Scenes.Spike.localPosition.x == 0 && X(Scenes.PatrolOlive) > 30, 300);
         Hold(1, KeyCode.D, KeyCode.W);
         Assert.True(Until(() => Dead(P1), 300, KeyCode.D));
@@ -175,9 +167,7 @@ public class HazardTests : Bar
     [Fact]
     public void FallingIntoThePitKillsAndTheDeathAnimationRespawns()
     {
-        WalkTo(P1, 6.7f);
-        Until(() => Y(Scenes.VerticalPlatform) > 1.5f, 300);
-        Assert.True(Until(() => Dead(P1), 300, KeyCode.D));
+        Assert.True(FallIntoThePit());
         Assert.Contains("dead", Host.Heard);
         Assert.True(Until(() => !Dead(P1), 70));
         Assert.Equal(new Vector3(-17, 0.8f), P1.transform.position);

@@ -58,9 +58,7 @@ public class PlayerRuleTests : Bar
     [Fact]
     public void ADeadPlayerIsNotKilledAgain()
     {
-        WalkTo(P1, 6.7f);
-        Until(() => Y(Scenes.VerticalPlatform) > 1.5f, 300);
-        Until(() => Dead(P1), 300, KeyCode.D);
+        FallIntoThePit();
         Hold(5);
         Host.Heard.Clear();
         P1.GetComponent<PlayerDead>().OnDead();
@@ -106,8 +104,7 @@ public class IceRuleTests : Bar
 {
     public IceRuleTests()
     {
-        WalkTo(P1, 6.2f);
-        Hold(1, KeyCode.D, KeyCode.W);
+        JumpThePit();
         WalkTo(P1, 13);
     }
 

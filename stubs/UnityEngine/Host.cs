@@ -28,7 +28,7 @@ namespace UnityEngine
         internal static IEnumerable<T> All<T>() where T : Component =>
             objects.ToList().Where(o => !o.destroyed && o.activeInHierarchy).SelectMany(o => o.components.OfType<T>().ToList());
 
-        private static IEnumerable<MonoBehaviour> Live() => All<MonoBehaviour>().Where(b => b.enabled && b.awoken && !b.destroyed);
+        private static IEnumerable<MonoBehaviour> Live() => All<MonoBehaviour>().Where(b => b.enabled && b.awoken);
 
         internal static void Awaken(Component c)
         {
