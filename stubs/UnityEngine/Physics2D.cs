@@ -120,7 +120,7 @@ namespace UnityEngine
         {
             float dt = Time.fixedDeltaTime;
             var bodies = Host.All<Rigidbody2D>().ToList();
-            var solids = Host.All<Collider2D>().Where(c => c.enabled && !c.isTrigger && !c.GetComponent<Rigidbody2D>()).ToList();
+            var solids = Host.All<Collider2D>().Where(c => c.enabled && !c.isTrigger && !c.GetComponent<Rigidbody2D>()).Select(c => c.WorldPoints()).ToList();
             foreach (var rb in bodies)
             {
                 rb.velocity += (gravity * rb.gravityScale + rb.force / rb.mass) * dt;
@@ -130,7 +130,7 @@ namespace UnityEngine
                 foreach (var own in rb.gameObject.components.OfType<Collider2D>().Where(c => c.enabled && !c.isTrigger))
                     foreach (var other in solids)
                     {
-                        float depth = Penetration(own.WorldPoints(), other.WorldPoints(), out Vector2 n);
+                        float depth = Penetration(own.WorldPoints(), other, out Vector2 n);
                         if (depth <= 0) continue;
                         if (friction && n.y > 0.5f)
                         {
