@@ -23,6 +23,8 @@ public class PlayerJump : MonoBehaviour
     [SerializeField] private KeyCode jumpKey;
 
     private Queue<KeyCode> inputBuffer;
+    // Presses already taken by a jump whose scheduled RemoveAction is still to come.
+    private int takenPresses;
 
     private Rigidbody2D _rb;
     private PlayerMovement _playerMovement;
@@ -96,7 +98,8 @@ public class PlayerJump : MonoBehaviour
                     coyoteTimeCounter = 1;
                     isJumping = true;
                     canJump = true;
-                    RemoveAction();
+                    inputBuffer.Dequeue();
+                    takenPresses++;
                 }
                 else
                     canJump = false;
@@ -133,7 +136,10 @@ public class PlayerJump : MonoBehaviour
 
     public void RemoveAction()
     {
-        if (inputBuffer.Count > 0)
+        // A press taken by a jump is gone already, so its removal must not drop a newer press.
+        if (takenPresses > 0)
+            takenPresses--;
+        else if (inputBuffer.Count > 0)
             inputBuffer.Dequeue();
     }
 

@@ -25,6 +25,8 @@ public class PlayerSingleJump : MonoBehaviour
     [SerializeField] private KeyCode jumpKey;
 
     private Queue<KeyCode> inputBuffer;
+    // Presses already taken by a jump whose scheduled RemoveAction is still to come.
+    private int takenPresses;
 
     private Rigidbody2D _rb;
     private PlayerMovement _playerMovement;
@@ -135,7 +137,8 @@ public class PlayerSingleJump : MonoBehaviour
                     // Clearing vertical velocity first makes every jump the same height, even when
                     // started during a fall in coyote time.
                     _rb.velocity = new Vector2(_rb.velocity.x, 0);
-                    RemoveAction();
+                    inputBuffer.Dequeue();
+                    takenPresses++;
                 }
             }
         }
@@ -168,7 +171,10 @@ public class PlayerSingleJump : MonoBehaviour
 
     public void RemoveAction()
     {
-        if (inputBuffer.Count > 0)
+        // A press taken by a jump is gone already, so its removal must not drop a newer press.
+        if (takenPresses > 0)
+            takenPresses--;
+        else if (inputBuffer.Count > 0)
             inputBuffer.Dequeue();
     }
 
