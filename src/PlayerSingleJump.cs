@@ -180,9 +180,9 @@ public class PlayerSingleJump : MonoBehaviour
 
     public bool IsGrounded()
     {
-        RaycastHit2D hitCenterRay = Physics2D.Raycast((Vector2)transform.position + (Vector2)offsetRayCenter, Vector2.down, rayDistance, layerGround);
-        RaycastHit2D hitLeftRay = Physics2D.Raycast((Vector2)transform.position + (Vector2)offsetRayLeft , Vector2.down, rayDistance, layerGround);
-        RaycastHit2D hitRightRay = Physics2D.Raycast((Vector2)transform.position + (Vector2)offsetRayRight, Vector2.down, rayDistance, layerGround);
+        RaycastHit2D hitCenterRay = Physics2D.Raycast(transform.position + offsetRayCenter, Vector2.down, rayDistance, layerGround);
+        RaycastHit2D hitLeftRay = Physics2D.Raycast(transform.position + offsetRayLeft , Vector2.down, rayDistance, layerGround);
+        RaycastHit2D hitRightRay = Physics2D.Raycast(transform.position + offsetRayRight, Vector2.down, rayDistance, layerGround);
 
         return hitCenterRay || hitLeftRay || hitRightRay ;
     }

@@ -62,7 +62,7 @@ public class PlayerSlopes : MonoBehaviour
     }
 
     private bool CheckGround() {
-        return Physics2D.OverlapCircle((Vector2)groundCheckSlope.position, slopeCheckDistanceVertical, layerGround);
+        return Physics2D.OverlapCircle(groundCheckSlope.position, slopeCheckDistanceVertical, layerGround);
     }
 
     private void SlopeCheck() {
