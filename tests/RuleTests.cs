@@ -1,4 +1,4 @@
-// The rules and branches that the jobs rest on, grouped by script, each on a path no job test takes.
+// The rules and edge cases under play, grouped by script.
 using System.Linq;
 using UnityEngine;
 using Xunit;

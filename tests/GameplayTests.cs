@@ -1,4 +1,4 @@
-// One short test a job, through the example's scenes.
+// What the players do, played through the example's scenes: menu, moving, drinks, rounds, hazards and pause.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,7 +22,7 @@ public class MenuTests : Bar
     }
 }
 
-public class JobTests : Bar
+public class GameplayTests : Bar
 {
     private static readonly string[] names = { "Rubia", "Tostada", "Negra" };
 
